@@ -1,6 +1,6 @@
 // The host's part, as the engine and its scene files would do it: builds the Intro and Game scenes
 // in code, runs frames of 1/60 s, and plays the typed commands. Buttons are named after the
-// GameManager method they call. Blank placeholders only: nothing is drawn.
+// GameManager method they call, on GameManager.Instance(). Blank placeholders only: nothing is drawn.
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -60,7 +60,7 @@ public static class Program
                 var call = argument.Split(' ');
                 if (!Engine.objects.Any(o => o.activeInHierarchy && o.name.Contains(": " + call[0])))
                     throw new InvalidOperationException("no button shown calls " + call[0]);
-                typeof(GameManager).GetMethod(call[0]).Invoke(Find<GameManager>(), call.Skip(1).Select(n => (object)int.Parse(n)).ToArray());
+                typeof(GameManager).GetMethod(call[0]).Invoke(GameManager.Instance(), call.Skip(1).Select(n => (object)int.Parse(n)).ToArray());
                 Engine.Frame(frame);
                 break;
             default:

@@ -6,9 +6,6 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class ChangeScene : MonoBehaviour
 {
-    /// <summary>
-    /// Never read; GoToScene always loads "Game" regardless of this value.
-    /// </summary>
     public string NewLevel = "Game";
 
     // Start is called before the first frame update
@@ -21,7 +18,7 @@ public class ChangeScene : MonoBehaviour
     }
 
     void GoToScene(){
-        SceneManager.LoadScene("Game");
+        SceneManager.LoadScene(NewLevel);
     }
 
     // Update is called once per frame

@@ -73,9 +73,6 @@ public class GameManager : MonoBehaviour
 
     private System.Random random = new System.Random();
 
-    /// <summary>
-    /// Never assigned in the shown code, so Instance() returns null unless set elsewhere.
-    /// </summary>
     private static GameManager instance;
 
     private float timer;
@@ -92,6 +89,12 @@ public class GameManager : MonoBehaviour
     public static GameManager Instance()
     {
         return instance;
+    }
+
+    // Awake is called when the script instance is being loaded
+    void Awake()
+    {
+        instance = this;
     }
 
     // Exit-Button Action
