@@ -59,6 +59,11 @@ public class GameTests
         Program.Start();
         Run("key Escape");
         Assert.Equal("Game", Engine.scene);
+        Program.Start();
+        var intro = Find("Intro").GetComponent<ChangeScene>();
+        intro.NewLevel = "Intro";
+        Run("key Escape");
+        Assert.NotSame(intro, Find("Intro").GetComponent<ChangeScene>());
     }
 
     [Fact]
