@@ -144,7 +144,6 @@ public class GameManager : MonoBehaviour
             data.highscore = data.highscore.OrderBy(entry => entry.points).Reverse().ToList();
             // The list is kept so addScore can append and save the full set.
             highscore = data.highscore;
-            highscore.ToArray();
             // Create GameObject for each Score object loaded and set the id
             int id = 1;
             foreach(Score s in highscore){
