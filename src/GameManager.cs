@@ -326,8 +326,8 @@ public class GameManager : MonoBehaviour
         float minutes = Mathf.Floor(timer/60);
         float seconds = Mathf.Floor(timer % 60);
         // Tenths of a second, e.g. timer 75.46 gives 75460 % 1000 / 100 = 4, shown as 01:15:4.
-        int milli = (int) (timer * 1000) % 1000 / 100;
-        return string.Format("{0:00}:{1:00}:{2}", minutes, seconds, milli);
+        int tenths = (int) (timer * 1000) % 1000 / 100;
+        return string.Format("{0:00}:{1:00}:{2}", minutes, seconds, tenths);
     }
 
     /// <summary>
